@@ -1,0 +1,7 @@
+namespace VELMENEX.DM
+{
+    /// <summary>
+    /// Empty placeholder type. It declares no fields or members.
+    /// </summary>
+    public class Product {}
+}

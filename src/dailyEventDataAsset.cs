@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Table.Load finds this asset in Resources by type name, so the asset must be named
+/// dailyEventDataAsset.
+/// </summary>
+public class dailyEventDataAsset : TableAsset<dailyEventData>
+{
+
+}

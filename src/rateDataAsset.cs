@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Table.Load finds this asset in Resources by type name, so the asset must be named rateDataAsset.
+/// </summary>
+public class rateDataAsset : TableAsset<rateData>
+{
+
+}
