@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.SolreLia.Common;
 public class Icon : MonoBehaviour {
 
     void Start()
