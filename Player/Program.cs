@@ -96,7 +96,7 @@ public class Program
             catch (Exception e)
             {
                 Exception inner = e is AggregateException ? e.InnerException : e;
-                Console.WriteLine(inner is CompilationErrorException ? inner.Message : inner.ToString());
+                Console.WriteLine(inner is CompilationErrorException ? inner.Message : inner.GetType().FullName + ": " + inner.Message);
             }
             EngineLoop.Step();
         }

@@ -1,0 +1,36 @@
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Boots the scene as the Player does, on a clean engine: every test starts from here.
+/// </summary>
+public static class Harness
+{
+    public static void Boot(string prefsFile = null)
+    {
+        EngineLoop.Reset();
+        // UIManager outlives the scene and caches its panels: forget it, as a new run would.
+        typeof(UIManager).GetField("Ins", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Program.Boot(prefsFile);
+    }
+
+    public static T Panel<T>() where T : BasePanel
+    {
+        return UIManager.ins.GetPanel<T>();
+    }
+
+    public static string Screen()
+    {
+        return Program.Screen();
+    }
+
+    /// <summary>
+    /// A new life on the trading screen, its panels' tweens done.
+    /// </summary>
+    public static MainGamePanel StartLife()
+    {
+        GameManager.Instance.StartPraGame();
+        EngineLoop.Run(1);
+        return Panel<MainGamePanel>();
+    }
+}
