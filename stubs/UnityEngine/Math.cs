@@ -369,7 +369,13 @@ namespace UnityEngine
     // One shared generator for the whole engine.
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
+
+        // A run that must repeat itself (a test) seeds the generator.
+        public static void InitState(int seed)
+        {
+            rng = new System.Random(seed);
+        }
 
         // max excluded; equal bounds give min; reversed bounds give a value in (max, min].
         public static int Range(int minInclusive, int maxExclusive)
