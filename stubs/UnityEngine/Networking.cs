@@ -16,14 +16,14 @@ namespace UnityEngine
         public string reason;
         public string failure;
 
-        static readonly HttpClient client = new HttpClient();
-
-        // Never faults: a failure is recorded in the result.
+        // Never faults: a failure is recorded in the result. A client per request, so it takes the
+        // proxy (HttpClient.DefaultProxy, from http_proxy) as it is now.
         public static async Task<HttpResult> Send(string url, byte[] postData)
         {
             HttpResult result = new HttpResult();
             try
             {
+                using HttpClient client = new HttpClient();
                 HttpResponseMessage response;
                 if (postData == null)
                 {
@@ -125,6 +125,12 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation(this);
         }
 
+        // The body; "" until done.
+        public DownloadHandler downloadHandler
+        {
+            get { return new DownloadHandler(isDone ? request.Result.text : string.Empty); }
+        }
+
         internal bool isDone
         {
             get { return request != null && request.IsCompleted; }
@@ -148,6 +154,17 @@ namespace UnityEngine.Networking
                 return r.status >= 400 ? "HTTP/1.1 " + r.status + " " + r.reason : null;
             }
         }
+    }
+
+    // What UnityWebRequest.Get receives into: the body.
+    public class DownloadHandler
+    {
+        internal DownloadHandler(string text)
+        {
+            this.text = text;
+        }
+
+        public string text { get; }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
