@@ -55,14 +55,14 @@ public class NewGuideTipsPanel : BasePanel
 
     IEnumerator FindUI(string name)
     {
-        var objs = GameObject.Find(setps[nowIndex]);
+        var objs = GameObject.Find(name);
         while (objs == null)
         {
             // Polls every 0.1s until the target exists, since some targets are clones created
             // later.
             yield return new WaitForSeconds(0.1f);
             Debug.Log("wait");
-            objs =  GameObject.Find(setps[nowIndex]);
+            objs =  GameObject.Find(name);
         }
         // Own canvas with sortingOrder 2 lifts the target above other UI; the raycaster lets it
         // take clicks there.
