@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -32,5 +34,24 @@ public static class Harness
         GameManager.Instance.StartPraGame();
         EngineLoop.Run(1);
         return Panel<MainGamePanel>();
+    }
+
+    /// <summary>
+    /// What is printed (the engine's log, the SDK stand-in) while the action runs.
+    /// </summary>
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return printed.ToString();
     }
 }

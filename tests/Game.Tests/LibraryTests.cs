@@ -44,7 +44,7 @@ public class LibraryTests
             Function.RenameDirectory(copy, moved);
             Assert.False(Directory.Exists(copy));
             Assert.Equal("A", File.ReadAllText(Path.Combine(moved, "a.txt")));
-            Assert.Contains("Could not find", Capture(() => Function.RenameDirectory(copy, Path.Combine(root, "x"))));
+            Assert.Contains("Could not find", Harness.Printed(() => Function.RenameDirectory(copy, Path.Combine(root, "x"))));
 
             Function.CopyFile(Path.Combine(src, "a.txt"), Path.Combine(root, "a2.txt"));
             Function.CopyFile(Path.Combine(root, "none"), Path.Combine(root, "n2"));
@@ -217,7 +217,7 @@ public class LibraryTests
     [Fact]
     public void VibratorCallsReachTheAndroidBridge()
     {
-        string log = Capture(() =>
+        string log = Harness.Printed(() =>
         {
             Vibrator vibrator = new Vibrator();
             vibrator.vibrate(250);
@@ -275,7 +275,7 @@ public class LibraryTests
     public void TestPanelOpensAndClosesWithItsLogLines()
     {
         TestUIPanel panel = Harness.Panel<TestUIPanel>();
-        string log = Capture(() =>
+        string log = Harness.Printed(() =>
         {
             panel.OnEnter();
             EngineLoop.Run(0.5f);
@@ -283,9 +283,9 @@ public class LibraryTests
         Assert.Contains("OnEnter", log.Split(Environment.NewLine));
         Assert.True(panel.gameObject.activeSelf);
         Assert.Equal(Vector3.one, panel.panelRoot.localScale);
-        Assert.Equal("TestMethod", Capture(panel.TestMethod).Trim());
+        Assert.Equal("TestMethod", Harness.Printed(panel.TestMethod).Trim());
 
-        log = Capture(() =>
+        log = Harness.Printed(() =>
         {
             panel.OnExit();
             panel.OnExit();
@@ -323,22 +323,6 @@ public class LibraryTests
         Assert.False(p.ownItems.ContainsKey(id));
         Assert.Equal(100000 - 124 + 5 * price, p.cashMoney);
         Assert.Equal(90, p.GetLeftSpace());
-    }
-
-    static string Capture(Action action)
-    {
-        TextWriter saved = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(saved);
-        }
-        return log.ToString();
     }
 
     // Steps frames until done, for at most 10 s of wall-clock time (the requests run in the background).

@@ -36,25 +36,6 @@ public class SummaryTests
         GameManager.Instance.newScene = scene;
     }
 
-    /// <summary>
-    /// What the scripts print (the SDK stand-in) while the action runs.
-    /// </summary>
-    static string Printed(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return printed.ToString();
-    }
-
     [Fact]
     public void AchievementsListEveryRowAndShowTheirLogic()
     {
@@ -147,7 +128,7 @@ public class SummaryTests
         {
             AdManager.Instance.EnableCommentPanel();
             EngineLoop.Run(1);
-            string printed = Printed(() => Harness.Panel<CommitPanel>().OnCommitClick());
+            string printed = Harness.Printed(() => Harness.Panel<CommitPanel>().OnCommitClick());
             Assert.Equal("[SDK] RateGame: open the m4399 store page", printed.Trim());
             EngineLoop.Run(1);
             Assert.False(Harness.Panel<CommitPanel>().gameObject.activeSelf);
@@ -182,7 +163,7 @@ public class SummaryTests
         foreach (string channel in new[] { "", "googleplay" })
         {
             Environment.SetEnvironmentVariable("TJAPP_CHANNEL", channel);
-            Assert.Equal("", Printed(() => AdManager.Instance.CommentToChannel()));
+            Assert.Equal("", Harness.Printed(() => AdManager.Instance.CommentToChannel()));
         }
         Environment.SetEnvironmentVariable("TJAPP_CHANNEL", null);
         Assert.Equal(DateTime.Now.Day.ToString(), commentTime.GetValue(AdManager.Instance).ToString().Split(',')[2]);
@@ -192,11 +173,11 @@ public class SummaryTests
     public void EventsReachTheSdkAndPlayTimeIsReportedAt30ThenEvery60More()
     {
         Harness.StartLife();
-        Assert.StartsWith("[SDK] Event show_cheat\n", Printed(() => Harness.Panel<MainGamePanel>().OpenMiDaoPanel()));
-        Assert.Equal("", Printed(() => EngineLoop.Run(28)));
-        Assert.Equal("[SDK] Event time_cisha 30=0.0\n[SDK] Event time_xiaomubiao 30=1.0", Printed(() => EngineLoop.Run(2)).Trim());
-        Assert.Equal("", Printed(() => EngineLoop.Run(58)));
-        Assert.Equal("[SDK] Event time_cisha 60=0.0\n[SDK] Event time_xiaomubiao 60=1.0", Printed(() => EngineLoop.Run(2)).Trim());
+        Assert.StartsWith("[SDK] Event show_cheat\n", Harness.Printed(() => Harness.Panel<MainGamePanel>().OpenMiDaoPanel()));
+        Assert.Equal("", Harness.Printed(() => EngineLoop.Run(28)));
+        Assert.Equal("[SDK] Event time_cisha 30=0.0\n[SDK] Event time_xiaomubiao 30=1.0", Harness.Printed(() => EngineLoop.Run(2)).Trim());
+        Assert.Equal("", Harness.Printed(() => EngineLoop.Run(58)));
+        Assert.Equal("[SDK] Event time_cisha 60=0.0\n[SDK] Event time_xiaomubiao 60=1.0", Harness.Printed(() => EngineLoop.Run(2)).Trim());
     }
 
     [Fact]

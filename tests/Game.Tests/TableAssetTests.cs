@@ -15,18 +15,8 @@ public class TableAssetTests
             + "\n"
             + "1003\t瓷器\tabc\t0.25\n"
             + "1001\t重复\t1\t1\n";
-        StringWriter log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
         shopItemDataAsset asset = new shopItemDataAsset();
-        try
-        {
-            asset.Load(new StringReader(tsv));
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
+        string log = Harness.Printed(() => asset.Load(new StringReader(tsv)));
 
         Assert.Equal(2, asset.values.Count);
         Assert.Equal("丝绸", asset.values[0].name);
@@ -36,7 +26,7 @@ public class TableAssetTests
         Assert.Equal(0, asset.values[1].pricemin);
         Assert.Equal(0.25f, asset.values[1].lowcoefficient);
         Assert.Equal(1, asset.indexes[1003]);
-        Assert.Contains("Not match Line:2", log.ToString());
-        Assert.Contains("Can't Parse Line:4", log.ToString());
+        Assert.Contains("Not match Line:2", log);
+        Assert.Contains("Can't Parse Line:4", log);
     }
 }
