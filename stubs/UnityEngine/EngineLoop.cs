@@ -3,7 +3,7 @@
 //
 // Host API:
 //   Step()           one frame (1/60 s unscaled): Start for new scripts, FixedUpdate, Update, due
-//                    Invokes, coroutines, LateUpdate, then the frame's Destroys.
+//                    Invokes and timed Destroys, coroutines, LateUpdate, then the frame's Destroys.
 //   Run(seconds)     as many frames as fit in the unscaled seconds (Run(1) is 60 frames).
 //   Press(key)       the key is down (GetKeyDown, GetKey) in the next frame, and up in the one after.
 //   Click(go)        a tap: OnPointerClick on the IPointerClickHandlers of go (or, if it has none,
@@ -327,12 +327,25 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string method)
             => invokes.RemoveAll(i => ReferenceEquals(i.target, target) && i.method == method);
 
+        // A timed Destroy is one of Unity's delayed calls too: due ones run with the Invokes, by due
+        // time (the Destroy first at the same time), and take effect at once.
         static void RunInvokes()
         {
             foreach (var i in invokes.Where(i => i.due <= Time.scaledTime + Epsilon).OrderBy(i => i.due).ToList())
             {
+                DestroyDue(i.due);
                 if (invokes.Remove(i) && !i.target.destroyed)
                     Send(i.target, i.method);
+            }
+            DestroyDue(Time.scaledTime);
+        }
+
+        static void DestroyDue(double time)
+        {
+            foreach ((Object obj, double due) timed in timedDestroys.Where(p => p.due <= time + Epsilon).OrderBy(p => p.due).ToList())
+            {
+                timedDestroys.Remove(timed);
+                DestroyNow(timed.obj);
             }
         }
 

@@ -45,7 +45,7 @@ namespace UnityEngine
         // Takes effect at the end of the frame; Destroy(null) does nothing.
         public static void Destroy(Object obj) => EngineLoop.DestroyLater(obj, 0);
 
-        // Takes effect at the end of the frame once t scaled seconds have passed.
+        // Takes effect once t scaled seconds have passed, with the Invokes due then (EngineLoop.Step).
         public static void Destroy(Object obj, float t) => EngineLoop.DestroyLater(obj, t);
 
         // There is one scene and it is never unloaded: nothing to do.
