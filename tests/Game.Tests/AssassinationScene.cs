@@ -35,14 +35,15 @@ public static class AssassinationScene
 
         LevelSceneManager scenes = Add<LevelSceneManager>(r, "LevelSceneManager");
         Transform lobby = Add<Transform>(r, "Lobby");
-        LobbyScene chunk = Add<LobbyScene>(lobby, "LobbyScene");
-        Add<NextScenePoint>(chunk.transform, "NextScenePoint").transform.localPosition = new Vector3(21, 0, 0);
+        GameObject chunk = Chunk(Add<LobbyScene>(lobby, "LobbyScene").transform);
         JailScene jail = Add<JailScene>(scenes.transform, "JailScene");
         jail.transform.position = new Vector3(0, 20, 0);
         scenes.g_JailScene = jail;
         Set(scenes, "m_ScenesObjectParent", lobby);
-        Set(scenes, "m_CurrentScenePrefabs", new GameObject[] { chunk.gameObject, null });
-        Set(scenes, "m_ScenePrefabs", new[] { Prefab<LobbyScene>("Lobby").gameObject, Prefab<KingStoryLobbyScene>("KingStoryLobby").gameObject });
+        Set(scenes, "m_CurrentScenePrefabs", new GameObject[] { chunk, null });
+        KingStoryLobbyScene storyLobby = Prefab<KingStoryLobbyScene>("KingStoryLobby");
+        Add<EnterKingStoryScenePoint>(storyLobby.transform, "EnterKingStoryScenePoint").transform.localPosition = new Vector3(10, 0, 0);
+        Set(scenes, "m_ScenePrefabs", new[] { Chunk(Prefab<LobbyScene>("Lobby").transform), Chunk(storyLobby.transform) });
         Set(scenes, "m_StorySceneObjects", new[] { Add<StoryKingScene>(scenes.transform, "StoryKingScene").gameObject,
             Add<StroyLoveScene>(scenes.transform, "StroyLoveScene").gameObject, Add<StoryWCScene>(scenes.transform, "StoryWCScene").gameObject });
         Add<NPCKingController>(r, "NPCKingController");
@@ -141,10 +142,18 @@ public static class AssassinationScene
         return Resources.Load<GameObject>(name + "/" + typeof(T).Name).GetComponent<T>();
     }
 
+    // A scenery chunk ends in the point that adds the next one.
+    static GameObject Chunk(Transform chunk)
+    {
+        Add<NextScenePoint>(chunk, "NextScenePoint").transform.localPosition = new Vector3(21, 0, 0);
+        return chunk.gameObject;
+    }
+
     static GameObject Assassin(string name, PlayerController who)
     {
         NPCKillerController assassin = Prefab<NPCKillerController>("NPCKillerController_" + name);
         assassin.m_PlayerController = who;
+        assassin.name = "NPCKillerController_" + name;
         return assassin.gameObject;
     }
 
