@@ -29,20 +29,23 @@ namespace UnityEngine
         static string Format(object message) => message == null ? "Null" : message.ToString();
     }
 
-    // Fed by EngineLoop.Press: a key is down in one frame and up in the next.
+    // Fed by EngineLoop.Press: a key is held in the frame after each press (down in the first of
+    // them), and up in the frame after the last.
     public static class Input
     {
         internal static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>();
         static HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static HashSet<KeyCode> up = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
         internal static void NextFrame()
         {
             up = new HashSet<KeyCode>(held.Except(pending));
+            down = new HashSet<KeyCode>(pending.Except(held));
             held = new HashSet<KeyCode>(pending);
             pending.Clear();
         }
@@ -51,6 +54,7 @@ namespace UnityEngine
         {
             pending.Clear();
             held.Clear();
+            down.Clear();
             up.Clear();
         }
     }
