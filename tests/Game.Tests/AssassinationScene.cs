@@ -71,6 +71,8 @@ public static class AssassinationScene
             slider.gameObject.SetActive(false);
         }
         level.m_HealthSlider.value = 100;
+        scenes.g_BackgroundMusic.clip = Resources.Load<AudioClip>("Sounds/bgm");
+        scenes.g_BackgroundMusic.loop = true;
         restart.gameObject.SetActive(false);
         jail.gameObject.SetActive(false);
         foreach (GameObject story in Get<GameObject[]>(scenes, "m_StorySceneObjects"))

@@ -14,23 +14,6 @@ public class EventTests
     }
 
     /// <summary>
-    /// The assassination scene is an engine scene: a minimal one from the real classes, kept under
-    /// an inactive shelf so that, like a prefab, it runs nothing until GameManager instantiates it.
-    /// </summary>
-    static void BuildAssassinationScene()
-    {
-        GameObject shelf = new GameObject("Prefabs");
-        shelf.SetActive(false);
-        GameObject scene = new GameObject("NewScene");
-        scene.transform.SetParent(shelf.transform, false);
-        GameObject title = new GameObject("PlayUIGroup");
-        title.transform.SetParent(scene.transform, false);
-        EngineLoop.Fill(title.AddComponent<PlayUIGroup>());
-        EngineLoop.Fill(scene.AddComponent<LevelManager>());
-        GameManager.Instance.newScene = scene;
-    }
-
-    /// <summary>
     /// Every milestone event shows when eligible, so the chain's order can be read off the panel.
     /// </summary>
     static void SureMilestones()
@@ -225,7 +208,7 @@ public class EventTests
     [Fact]
     public void AnEndingOpensItsTipAndClosingStartsTheAssassination()
     {
-        BuildAssassinationScene();
+        GameManager.Instance.newScene = AssassinationScene.Build();
         PlayerPrefs.SetInt("KingGuide", 1);
         MainGamePanel main = Harness.StartLife();
         MainGamePanel.playerData.Official = 3;
@@ -239,9 +222,9 @@ public class EventTests
         Harness.Panel<EndingTipPanel>().CloseBtnClick();
         EngineLoop.Run(1);
         GameObject root = GameManager.Instance.AssassinateRoot;
-        Assert.Equal("NewScene(Clone)", root.name);
+        Assert.Equal("AssassinateRoot(Clone)", root.name);
         Assert.True(root.activeInHierarchy);
-        Assert.Same(root.GetComponent<LevelManager>(), LevelManager.Instance);
+        Assert.Same(root.GetComponentInChildren<LevelManager>(), LevelManager.Instance);
         Assert.True(LevelManager.Instance.m_AttackSlider.gameObject.activeSelf);
         Assert.False(PlayUIGroup.Instance.gameObject.activeSelf);
         Assert.False(main.gameObject.activeSelf);
@@ -250,7 +233,7 @@ public class EventTests
     [Fact]
     public void RewardedOffersGrantOnOkAndDeclineAsTheCodeSays()
     {
-        BuildAssassinationScene();
+        GameManager.Instance.newScene = AssassinationScene.Build();
         MainGamePanel main = Harness.StartLife();
         ADPanel offer = Harness.Panel<ADPanel>();
         PlayerData player = MainGamePanel.playerData;

@@ -12,30 +12,6 @@ public class SummaryTests
         Harness.Boot();
     }
 
-    /// <summary>
-    /// The assassination scene is an engine scene: a minimal one from the real classes, kept under
-    /// an inactive holder as a prefab, with the background music's clip.
-    /// </summary>
-    static void BuildScene()
-    {
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        GameObject scene = new GameObject("NewScene");
-        scene.transform.SetParent(holder.transform, false);
-        GameObject[] parts = new[] { "PlayUIGroup", "LevelManager", "LevelSceneManager" }.Select(n => new GameObject(n)).ToArray();
-        foreach (GameObject part in parts)
-        {
-            part.transform.SetParent(scene.transform, false);
-        }
-        EngineLoop.Fill(parts[0].AddComponent<PlayUIGroup>());
-        EngineLoop.Fill(parts[1].AddComponent<LevelManager>());
-        LevelSceneManager levelScene = parts[2].AddComponent<LevelSceneManager>();
-        EngineLoop.Fill(levelScene);
-        levelScene.g_BackgroundMusic.clip = Resources.Load<AudioClip>("Sounds/bgm");
-        levelScene.g_BackgroundMusic.loop = true;
-        GameManager.Instance.newScene = scene;
-    }
-
     [Fact]
     public void AchievementsListEveryRowAndShowTheirLogic()
     {
@@ -59,7 +35,7 @@ public class SummaryTests
     [Fact]
     public void SoundSettingFlipsTheFlagAndTheMusic()
     {
-        BuildScene();
+        GameManager.Instance.newScene = AssassinationScene.Build();
         Harness.StartLife();
         GameManager.Instance.StartAssassinate(true);
         EngineLoop.Run(1);
@@ -82,7 +58,7 @@ public class SummaryTests
     [Fact]
     public void SummaryTypesTheLifeAndItsCloseStartsTheAssassinationAndFromTheThirdAsksForARating()
     {
-        BuildScene();
+        GameManager.Instance.newScene = AssassinationScene.Build();
         MainGamePanel main = Harness.StartLife();
         MainGamePanel.playerData.currentAge = 33;
         MainGamePanel.playerData.cashMoney = 9000000;
@@ -106,7 +82,7 @@ public class SummaryTests
         summary.CloseBtnClick();
         EngineLoop.Run(1);
         Assert.Equal("", PlayerPrefs.GetString("GameData", "none"));
-        Assert.Equal("NewScene(Clone)", GameManager.Instance.AssassinateRoot.name);
+        Assert.Equal("AssassinateRoot(Clone)", GameManager.Instance.AssassinateRoot.name);
         Assert.True(PlayUIGroup.Instance.gameObject.activeSelf);
         Assert.False(main.gameObject.activeSelf);
         Assert.Null(GameObject.Find("Canvas/Panel/CommitPanel(Clone)"));
