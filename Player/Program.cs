@@ -79,7 +79,8 @@ public class Program
         Boot(Environment.GetEnvironmentVariable("PLAYERPREFS") ?? "PlayerPrefs.json");
         ScriptOptions options = ScriptOptions.Default
             .AddReferences(typeof(GameManager).Assembly, typeof(GameObject).Assembly, typeof(DG.Tweening.DOTween).Assembly, typeof(TJApp).Assembly)
-            .AddImports("System", "System.Linq", "System.Collections.Generic", "UnityEngine", "UnityEngine.UI", "UnityEngine.EventSystems", "DG.Tweening");
+            .AddImports("System", "System.Linq", "System.Collections.Generic", "UnityEngine", "UnityEngine.UI", "UnityEngine.EventSystems", "DG.Tweening")
+            .WithSourceResolver(ScriptSourceResolver.Default.WithBaseDirectory(Environment.CurrentDirectory));
         Globals globals = new Globals();
         ScriptState<object> state = CSharpScript.RunAsync("", options, globals).Result;
         string line;
