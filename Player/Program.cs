@@ -25,7 +25,7 @@ public class Program
         foreach (Type type in new[] { typeof(TableLoader), typeof(GameManager), typeof(AdManager), typeof(SoundControl),
             typeof(RecordManager), typeof(EventManager), typeof(TipManager) })
         {
-            EngineLoop.Fill((Component)typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(scripts, null));
+            EngineLoop.Fill(scripts.AddComponent(type));
         }
         GameObject canvas = new GameObject("Canvas");
         canvas.AddComponent<Canvas>();
