@@ -1,5 +1,5 @@
-// The start: plays the host's part that Unity plays for the game. It builds the scene objects the
-// scripts look up by name, then reads C# statements from standard input and runs each, then one frame.
+// The start: plays the host's part that Unity plays for the game. It builds what the game's first
+// scene holds, then reads C# statements from standard input and runs each, then one frame.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -14,7 +14,8 @@ public class Program
     static bool quit;
 
     /// <summary>
-    /// The scene the scripts expect: "Scripts" carrying the managers, and "Canvas/Panel" for the panels.
+    /// The game's first scene: "Scripts" carrying the managers, "Canvas/Panel" for the panels, and the
+    /// assassination scene with its title shown.
     /// </summary>
     public static void Boot(string prefsFile)
     {
@@ -30,16 +31,45 @@ public class Program
         GameObject canvas = new GameObject("Canvas");
         canvas.AddComponent<Canvas>();
         new GameObject("Panel").transform.SetParent(canvas.transform, false);
-        EngineLoop.Step();
+        LayOutPanels();
+        AssassinationScene.Load();
     }
 
     /// <summary>
-    /// What the screen shows: every active Text and Slider under Canvas, by its path.
+    /// What the panels' prefabs hold that the scripts look up: the guide's targets by name, and the
+    /// achievement row template's script. Set on the prefab assets, which stay loaded, once.
+    /// </summary>
+    static void LayOutPanels()
+    {
+        TaskPanel tasks = Resources.Load<GameObject>("UI/TaskPanel").GetComponent<TaskPanel>();
+        if (tasks.taskItem.GetComponent<TaskItem>() != null)
+        {
+            return;
+        }
+        EngineLoop.Fill(tasks.taskItem.AddComponent<TaskItem>());
+        MainGamePanel main = Resources.Load<GameObject>("UI/MainGamePanel").GetComponent<MainGamePanel>();
+        main.MarketItemUIPrefab.gameObject.name = "Item";
+        main.ownItemUIPrefab.gameObject.name = "ItemItem";
+        main.currentAge.transform.parent.gameObject.name = "AgeRootGo";
+        new GameObject("NextYearBtn").transform.SetParent(main.panelRoot, false);
+        new GameObject("BuyItemButton").transform.SetParent(Resources.Load<GameObject>("UI/BuyTipPanel").GetComponent<BuyTipPanel>().panelRoot, false);
+        new GameObject("SellItemButton").transform.SetParent(Resources.Load<GameObject>("UI/SellTipPanel").GetComponent<SellTipPanel>().panelRoot, false);
+    }
+
+    /// <summary>
+    /// What the screen shows: every active Text and Slider of the scene, by its path.
     /// </summary>
     public static string Screen()
     {
         StringBuilder screen = new StringBuilder();
-        Walk(GameObject.Find("Canvas").transform, "Canvas", screen);
+        // The scene's roots; prefab assets belong to no scene.
+        foreach (GameObject root in Resources.FindObjectsOfTypeAll<GameObject>())
+        {
+            if (root.transform.parent == null && root.scene.name != null && root.activeSelf)
+            {
+                Walk(root.transform, root.name, screen);
+            }
+        }
         return screen.ToString();
     }
 
@@ -78,7 +108,7 @@ public class Program
         Application.quitting += () => quit = true;
         Boot(Environment.GetEnvironmentVariable("PLAYERPREFS") ?? "PlayerPrefs.json");
         ScriptOptions options = ScriptOptions.Default
-            .AddReferences(typeof(GameManager).Assembly, typeof(GameObject).Assembly, typeof(DG.Tweening.DOTween).Assembly, typeof(TJApp).Assembly)
+            .AddReferences(typeof(Program).Assembly, typeof(GameManager).Assembly, typeof(GameObject).Assembly, typeof(DG.Tweening.DOTween).Assembly, typeof(TJApp).Assembly)
             .AddImports("System", "System.Linq", "System.Collections.Generic", "UnityEngine", "UnityEngine.UI", "UnityEngine.EventSystems", "DG.Tweening")
             .WithSourceResolver(ScriptSourceResolver.Default.WithBaseDirectory(Environment.CurrentDirectory));
         Globals globals = new Globals();

@@ -17,7 +17,6 @@ public class AssassinationTests
     // The scene loaded and its play button pressed: the killer has caught up with the king.
     static void Play()
     {
-        Load();
         PlayUIGroup.Instance.OnPlayButtonDown();
         EngineLoop.Run(1.5f);
     }
@@ -25,17 +24,19 @@ public class AssassinationTests
     [Fact]
     public void TitleOpensTheAttackGuideThenTheTradingLife()
     {
-        GameObject root = Load();
+        GameObject root = GameManager.Instance.AssassinateRoot;
         PlayUIGroup.Instance.OnSettingBtnClick();
         Assert.True(Harness.Panel<SettingPanel>().gameObject.activeSelf);
         // The achievement rows are TaskPanel's own (T13); the button opens the panel first.
         Record.Exception(() => PlayUIGroup.Instance.OnTaskBtnClick());
         Assert.True(Harness.Panel<TaskPanel>().gameObject.activeSelf);
 
+        // The boot shows the title.
+        Assert.True(PlayUIGroup.Instance.gameObject.activeInHierarchy);
         PlayUIGroup.Instance.OnPlayButtonDown();
         EngineLoop.Step();
         Assert.True(PlayUIGroup.Instance == null);
-        Assert.True(Level.m_AttackSlider.gameObject.activeSelf);
+        Assert.Contains("AssassinateRoot(Clone)/LevelManager/m_AttackSlider/m_AttackSlider: [0]", Harness.Screen());
         Assert.True(Level.guideGo.activeSelf);
         Assert.Equal("长按屏幕举起武器", Level.guideTxt.text);
 
@@ -380,7 +381,6 @@ public class AssassinationTests
     {
         PlayerPrefs.SetInt("GuideState", 2);
         Harness.StartLife();
-        GameManager.Instance.newScene = Build();
         GameManager.Instance.StartAssassinate();
         EngineLoop.Run(1.5f);
         Down();
@@ -463,6 +463,7 @@ public class AssassinationTests
         EngineLoop.Step();
         StoryKingScene king = LevelSceneManager.Instance.gameObject.GetComponentInChildren<StoryKingScene>();
         GameObject second = Get<GameObject>(king, "m_Scene2_KingController");
+        Assert.True(Get<GameObject>(king, "m_Scene1_KingController").activeSelf);
         Assert.Same(Get<GameObject>(king, "m_Scene1_KingController"), camera.m_CameraTarget);
         Assert.Equal(29.8f, camera.transform.position.y);
         king.AFUNC_ChangeScene2();
@@ -477,7 +478,6 @@ public class AssassinationTests
     [Fact]
     public void TheAssassinsComeInACycleOfFiveOrOfTwoWhenHealthIsLow()
     {
-        Load();
         Object.Instantiate(Level.g_KingController, GameManager.Instance.AssassinateRoot.transform);
         EngineLoop.Step();
         string Next()
@@ -504,7 +504,6 @@ public class AssassinationTests
     [Fact]
     public void TheDeathPoseShowsTheRingOfTheKingsAgeBand()
     {
-        Load();
         foreach ((int index, int year) in new[] { (0, 0), (3, 0), (4, 1), (5, 2), (7, 2), (8, 3), (15, 3) })
         {
             KingController king = Object.Instantiate(Level.g_KingController, GameManager.Instance.AssassinateRoot.transform).GetComponent<KingController>();

@@ -208,7 +208,6 @@ public class EventTests
     [Fact]
     public void AnEndingOpensItsTipAndClosingStartsTheAssassination()
     {
-        GameManager.Instance.newScene = AssassinationScene.Build();
         PlayerPrefs.SetInt("KingGuide", 1);
         MainGamePanel main = Harness.StartLife();
         MainGamePanel.playerData.Official = 3;
@@ -233,7 +232,6 @@ public class EventTests
     [Fact]
     public void RewardedOffersGrantOnOkAndDeclineAsTheCodeSays()
     {
-        GameManager.Instance.newScene = AssassinationScene.Build();
         MainGamePanel main = Harness.StartLife();
         ADPanel offer = Harness.Panel<ADPanel>();
         PlayerData player = MainGamePanel.playerData;
@@ -293,20 +291,8 @@ public class EventTests
     [Fact]
     public void TheGuideHighlightsEachNamedObjectUntilTapped()
     {
-        // Named as the prefabs name them.
-        MainGamePanel main = Harness.Panel<MainGamePanel>();
-        main.MarketItemUIPrefab.gameObject.name = "Item";
-        main.ownItemUIPrefab.gameObject.name = "ItemItem";
-        main.currentAge.transform.parent.gameObject.name = "AgeRootGo";
-        new GameObject("NextYearBtn").transform.SetParent(main.panelRoot, false);
-        BuyTipPanel buy = Harness.Panel<BuyTipPanel>();
-        new GameObject("BuyItemButton").transform.SetParent(buy.panelRoot, false);
-        buy.gameObject.SetActive(false);
-        SellTipPanel sell = Harness.Panel<SellTipPanel>();
-        new GameObject("SellItemButton").transform.SetParent(sell.panelRoot, false);
-        sell.gameObject.SetActive(false);
         Random.InitState(1);
-        Harness.StartLife();
+        MainGamePanel main = Harness.StartLife();
         MainGamePanel.playerData.cashMoney = 1000000;
         Harness.Panel<MarketTipPanel>().CloseBtnClick();
         EngineLoop.Run(1);
@@ -317,9 +303,9 @@ public class EventTests
         (string name, string tip, System.Action<GameObject> handler)[] steps =
         {
             ("Item(Clone)", "-点击购买商品-", go => go.GetComponent<MarketItemUI>().Click()),
-            ("BuyItemButton", "-购买-", go => buy.Buy()),
+            ("BuyItemButton", "-购买-", go => Harness.Panel<BuyTipPanel>().Buy()),
             ("ItemItem(Clone)", "-点击出售商品-", go => go.GetComponent<OwnItemUI>().Click()),
-            ("SellItemButton", "-出售-", go => sell.Buy()),
+            ("SellItemButton", "-出售-", go => Harness.Panel<SellTipPanel>().Buy()),
             ("AgeRootGo", "-赚够一个亿，进入皇宫-", go => { }),
             ("NextYearBtn", "-点击进入下一年-", go => main.NextYear()),
         };

@@ -18,8 +18,6 @@ public class SummaryTests
         PlayerPrefs.SetInt("Achievement1002", 1);
         Harness.StartLife();
         TaskPanel tasks = Harness.Panel<TaskPanel>();
-        // The panel prefab's row template carries its script (the layout the engine keeps).
-        EngineLoop.Fill(tasks.taskItem.AddComponent<TaskItem>());
         Harness.Panel<MainGamePanel>().OnAchievementBtnClick();
         EngineLoop.Run(1);
 
@@ -35,7 +33,6 @@ public class SummaryTests
     [Fact]
     public void SoundSettingFlipsTheFlagAndTheMusic()
     {
-        GameManager.Instance.newScene = AssassinationScene.Build();
         Harness.StartLife();
         GameManager.Instance.StartAssassinate(true);
         EngineLoop.Run(1);
@@ -58,7 +55,6 @@ public class SummaryTests
     [Fact]
     public void SummaryTypesTheLifeAndItsCloseStartsTheAssassinationAndFromTheThirdAsksForARating()
     {
-        GameManager.Instance.newScene = AssassinationScene.Build();
         MainGamePanel main = Harness.StartLife();
         MainGamePanel.playerData.currentAge = 33;
         MainGamePanel.playerData.cashMoney = 9000000;

@@ -41,9 +41,9 @@ public class TradingTests
         Assert.False(buy.gameObject.activeSelf);
         Assert.Equal(good.currentPrice * 4 + 1, MainGamePanel.playerData.cashMoney);
         string screen = Harness.Screen();
-        Assert.Contains("ownItemUIPrefab(Clone)/nameText/nameText: " + good.nameText.text, screen);
-        Assert.Contains("ownItemUIPrefab(Clone)/priceText/priceText: " + good.currentPrice, screen);
-        Assert.Contains("ownItemUIPrefab(Clone)/num/num: 4", screen);
+        Assert.Contains("ItemItem(Clone)/nameText/nameText: " + good.nameText.text, screen);
+        Assert.Contains("ItemItem(Clone)/priceText/priceText: " + good.currentPrice, screen);
+        Assert.Contains("ItemItem(Clone)/num/num: 4", screen);
         Assert.Contains("/currentCash: " + (good.currentPrice * 4 + 1), screen);
         Assert.Contains("/StoreCount: (4/100)", screen);
 
@@ -84,13 +84,13 @@ public class TradingTests
         EngineLoop.Run(1.5f);
 
         Assert.Equal(cash + market.price * 3, MainGamePanel.playerData.cashMoney);
-        Assert.Contains("ownItemUIPrefab(Clone)/num/num: 4", Harness.Screen());
+        Assert.Contains("ItemItem(Clone)/num/num: 4", Harness.Screen());
         Row(main).Click();
         EngineLoop.Run(0.5f);
         sell.Buy();
         EngineLoop.Run(0.5f);
         Assert.Empty(MainGamePanel.playerData.ownItems);
-        Assert.DoesNotContain("ownItemUIPrefab(Clone)", Harness.Screen());
+        Assert.DoesNotContain("ItemItem(Clone)", Harness.Screen());
 
         // A good not on this year's market finds no buyer.
         int absent = Tables.GetRow<shopItemData>(Enumerable.Range(0, 10).First(i => !MainGamePanel.marketItems.ContainsKey(1001 + i))).ID;
@@ -175,7 +175,7 @@ public class TradingTests
             string screen = Harness.Screen();
             Assert.Contains("/currentAge: 21/70", screen);
             Assert.Contains("/currentCash: " + (100000 - 77 * 5), screen);
-            Assert.Contains("ownItemUIPrefab(Clone)/num/num: 5", screen);
+            Assert.Contains("ItemItem(Clone)/num/num: 5", screen);
 
             MainGamePanel.DeleteData();
             Harness.Boot(prefs);

@@ -5,9 +5,10 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// The assassination scene (GameManager.newScene) and its character prefabs, built from the real
-/// classes as the engine scene holds them; EngineLoop.Fill fills the rest. The scene is an asset:
-/// built once, then each start instantiates it.
+/// The host's part: the assassination scene (GameManager.newScene) and its character prefabs, built
+/// from the real classes as the engine scene holds them; EngineLoop.Fill fills the rest. The scene
+/// is an asset: built once, then each start instantiates it. Down, Up and Call deliver what the
+/// engine would: pointer down and up on the screen, an animation event or a trigger message.
 /// </summary>
 public static class AssassinationScene
 {
@@ -44,7 +45,8 @@ public static class AssassinationScene
         KingStoryLobbyScene storyLobby = Prefab<KingStoryLobbyScene>("KingStoryLobby");
         Add<EnterKingStoryScenePoint>(storyLobby.transform, "EnterKingStoryScenePoint").transform.localPosition = new Vector3(10, 0, 0);
         Set(scenes, "m_ScenePrefabs", new[] { Chunk(Prefab<LobbyScene>("Lobby").transform), Chunk(storyLobby.transform) });
-        Set(scenes, "m_StorySceneObjects", new[] { Add<StoryKingScene>(scenes.transform, "StoryKingScene").gameObject,
+        StoryKingScene kingStory = Add<StoryKingScene>(scenes.transform, "StoryKingScene");
+        Set(scenes, "m_StorySceneObjects", new[] { kingStory.gameObject,
             Add<StroyLoveScene>(scenes.transform, "StroyLoveScene").gameObject, Add<StoryWCScene>(scenes.transform, "StoryWCScene").gameObject });
         Add<NPCKingController>(r, "NPCKingController");
         Player(Add<KillerController>(r, "KillerController").gameObject).transform.position = new Vector3(-3, 0, 0);
@@ -79,6 +81,8 @@ public static class AssassinationScene
         {
             story.SetActive(false);
         }
+        // The king story opens on its first king.
+        Get<GameObject>(kingStory, "m_Scene1_KingController").SetActive(true);
         return root;
     }
 
