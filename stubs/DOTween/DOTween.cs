@@ -9,7 +9,8 @@ namespace DG.Tweening
 {
     public static class DOTween
     {
-        // Tweens being played, not counting those inside a sequence.
+        // Tweens being played, and completed ones kept alive (SetAutoKill(false)) until they are
+        // killed; not counting those inside a sequence.
         static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenRunner runner;
 
@@ -31,7 +32,7 @@ namespace DG.Tweening
             return t;
         }
 
-        // Kills the playing tweens whose target is target; returns how many.
+        // Kills the live tweens whose target is target; returns how many.
         internal static int Kill(object target)
         {
             int count = 0;
@@ -100,7 +101,7 @@ namespace DG.Tweening
                     }
                 }
             }
-            tweens.RemoveAll(t => !t.active || t.isComplete || t.sequenceParent != null);
+            tweens.RemoveAll(t => !t.active || t.sequenceParent != null);
             if (first != null)
             {
                 ExceptionDispatchInfo.Capture(first).Throw();

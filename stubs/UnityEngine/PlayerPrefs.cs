@@ -32,14 +32,18 @@ namespace UnityEngine
             File.WriteAllText(file, JsonConvert.SerializeObject(new SortedDictionary<string, object>(prefs), Formatting.Indented));
         }
 
-        // A file that exists replaces the prefs in memory: {"key": 1, "other": "text"}.
+        // A file that exists replaces the prefs in memory: {"key": 1, "other": "text"}. An empty file
+        // is a store with no prefs yet, as a missing one is.
         internal static void Attach(string path)
         {
             file = path;
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 return;
+            string json = File.ReadAllText(path);
+            if (json.Trim().Length == 0)
+                return;
             prefs.Clear();
-            foreach (KeyValuePair<string, JToken> pair in JObject.Parse(File.ReadAllText(path)))
+            foreach (KeyValuePair<string, JToken> pair in JObject.Parse(json))
             {
                 if (pair.Value.Type == JTokenType.Integer)
                     prefs[pair.Key] = (int)pair.Value;

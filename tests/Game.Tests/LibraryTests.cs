@@ -269,6 +269,16 @@ public class LibraryTests
         {
             Assert.InRange(ends[name], 0.28f, 0.32f);
         }
+
+        // A completed tween kept alive stays its target's until DOKill kills it.
+        Transform kept = new GameObject("kept").transform;
+        Tween alive = kept.DOMove(Vector3.one, 1).SetAutoKill(false);
+        Start("alive kill", alive, new DOTweenCYInstruction.WaitForKill(alive));
+        EngineLoop.Run(1.5f);
+        Assert.False(ends.ContainsKey("alive kill"));
+        kept.DOKill();
+        EngineLoop.Step();
+        Assert.Equal(1, ends["alive kill"]);
     }
 
     [Fact]
