@@ -48,6 +48,7 @@ public class AdManager : MonoBehaviour
     private void Start()
     {
         ShowBanner();
+        commentTime = PlayerPrefs.GetString("CommentTime", commentTime);
         TJCfg.WaitForData(() => { });
     }
 

@@ -102,12 +102,12 @@ public class BasePanel : MonoBehaviour
     }
 
     /// <summary>
-    /// The sequence is not auto-killed, so it stays alive after the 1 s count finishes.
+    /// The sequence is killed once the 1 s count finishes.
     /// </summary>
     public void SetTextAnimation(Text text,float oldValue,float newValue)
     {
         Sequence TurnCardSeq = DOTween.Sequence();
-        TurnCardSeq.SetAutoKill(false);
+        TurnCardSeq.SetAutoKill(true);
         TurnCardSeq.Append(DOTween.To(delegate (float value)
         {
             text.text = value.ToString();

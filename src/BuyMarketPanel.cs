@@ -41,10 +41,10 @@ public class BuyMarketPanel : BasePanel
         if (maxCanCreateCount* price> MainGamePanel.playerData.cashMoney)
         {
             maxCanCreateCount =(int) (MainGamePanel.playerData.cashMoney / price);
-            // The slider is set before the listener is added, so this assignment does not rerun
-            // the handler.
-            slider.value = 1;
         }
+        // The slider is set before the listener is added, so this assignment does not rerun
+        // the handler.
+        slider.value = 1;
 
         currentChooese = maxCanCreateCount;
         currentText.text = currentChooese.ToString();

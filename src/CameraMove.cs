@@ -32,7 +32,7 @@ public class CameraMove : MonoBehaviour
         if (!m_SyncHeight)
         {
             Vector3 TargetPosition = m_CameraTarget.transform.position;
-            CameraPosition = new Vector3(TargetPosition.x, m_HeightOffset, transform.position.z);
+            CameraPosition = new Vector3(TargetPosition.x, m_HeightOffset, transform.position.z - m_Offset.z);
         }
         else
         {

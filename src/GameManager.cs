@@ -62,15 +62,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends play-time ratios about every 30 seconds, up to 60 reports. calTimer resets, but the
-    /// threshold grows by 30 each time. Example: the 3rd report needs 90 more seconds after the
-    /// 2nd.
+    /// Sends play-time ratios about every 30 seconds, up to 60 reports, the nth labelled 30n.
     /// </summary>
     private void UpGamePercentTime()
     {
         TotalTimer = Time.realtimeSinceStartup;
         calTimer += Time.deltaTime;
-        if (calTimer > 30 * thirtySecondTimes && thirtySecondTimes <= 60)
+        if (calTimer > 30 && thirtySecondTimes <= 60)
         {
             calTimer = 0;
             // Ratio of the timer to total real time, to one decimal: 45 of 90 seconds gives "0.5".

@@ -29,7 +29,7 @@ public class JailScene : MonoBehaviour
         // same skeleton can be picked twice.
         for (int i = 0; i < Random.Range(1, 4); i++)
         {
-            m_SkeletonObjects[Random.Range(0, m_SkeletonObjects.Length - 1)].SetActive(true);
+            m_SkeletonObjects[Random.Range(0, m_SkeletonObjects.Length)].SetActive(true);
         }
     }
 

@@ -55,7 +55,7 @@ public class KillerController : MonoBehaviour
     }
     public void ChangeHead(int index)
     {
-        JailHead.sprite = heads[0];
+        JailHead.sprite = heads[index];
     }
     private void Update()
     {

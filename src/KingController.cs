@@ -88,7 +88,8 @@ public class KingController : MonoBehaviour
         m_Animator.Play("LeftLook");
         CancelInvoke(nameof(LeftLookDiscoverOver));
         Invoke(nameof(LeftLookDiscoverOver), LevelManager.Instance.g_AllowKingLeftLookTime);
-        NPCKillerController.Instance.OnKingDiscoverFunction();
+        if (NPCKillerController.Instance != null)
+            NPCKillerController.Instance.OnKingDiscoverFunction();
     }
 
     /// <summary>
@@ -104,7 +105,8 @@ public class KingController : MonoBehaviour
         LevelManager.Instance.g_AllowControllerMove = true;
         LevelManager.Instance.m_PointerIsDown = false;
         m_Animator.Play("Walk");
-        NPCKillerController.Instance.OnKingDiscoverFunctionOver();
+        if (NPCKillerController.Instance != null)
+            NPCKillerController.Instance.OnKingDiscoverFunctionOver();
     }
 
     public void DrinkRedWine()

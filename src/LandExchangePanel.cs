@@ -120,7 +120,7 @@ public class LandExchangePanel : BasePanel
         buyNumber.text = ExchangeNumber.ToString();
         decimal buyNum = ExchangeNumber * (decimal)MainGamePanel.playerData.landPrices[ID];
         // Reads ownLands[ID] in both modes, so the entry must exist for buying too.
-        decimal sellNum = MainGamePanel.playerData.ownLands[ID].cost / CanExchangeNumber * ExchangeNumber;
+        decimal sellNum = CanExchangeNumber == 0 ? 0 : MainGamePanel.playerData.ownLands[ID].cost / CanExchangeNumber * ExchangeNumber;
         decimal profit = buyNum - sellNum;
         if (OnSell)
         {

@@ -341,7 +341,8 @@ public class LevelManager : MonoBehaviour
     {
         LevelSceneManager.Instance.StartStoryScene(StorySceneType.King);
         KingController.Instance.gameObject.SetActive(false);
-        NPCKillerController.Instance.gameObject.SetActive(false);
+        if (NPCKillerController.Instance != null)
+            NPCKillerController.Instance.gameObject.SetActive(false);
         Debug.LogError("INVOKE_KingStoryScene");
     }
 

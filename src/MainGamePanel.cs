@@ -47,7 +47,7 @@ public class MainGamePanel : BasePanel
     public List<GameObject> page;
     public CurrencyEffect coinCurrencyEffect;
 
-    private double lastYearPrice;
+    private Dictionary<int, double> lastYearPrice = new Dictionary<int, double>();
     private Sequence addMoneySequence;
     private Sequence ani;
 
@@ -276,7 +276,7 @@ public class MainGamePanel : BasePanel
 
                 // Income = lastYearPrice × hold × taxRate, e.g. 50000 × 2 × 0.1 = 10000, rounded
                 // to whole units when added to cash.
-                double price = lastYearPrice * playerData.ownLands[item].hold * data.taxRate;
+                double price = lastYearPrice.TryGetValue(item) * playerData.ownLands[item].hold * data.taxRate;
                 GameTip.ShowTip(data.name + "领地生产获得" + string.Format("{0:c0}", price).Replace("$", string.Empty) + specialText);
                 playerData.cashMoney += decimal.Parse(price.ToString("F0"));
                 UpdateMoney(true);
@@ -301,9 +301,8 @@ public class MainGamePanel : BasePanel
             {
                 if (item == id)
                 {
-                    // Records the pre-change price of an owned land; with several owned lands only
-                    // the last matching one in the loop remains.
-                    lastYearPrice = playerData.landPrices[id];
+                    // Records the pre-change price of each owned land.
+                    lastYearPrice[id] = playerData.landPrices[id];
                 }
             }
 
@@ -325,18 +324,10 @@ public class MainGamePanel : BasePanel
         float oldMoney = (float)playerData.cashMoney / 10f * 8f;
         float newMoney = (float)playerData.cashMoney;
 
-        // Peak wealth is compared before the total is recomputed, so it reflects the previous
-        // total.
-        if (playerData.maxMoney < playerData.totleMoney)
-        {
-            playerData.maxMoney = playerData.totleMoney;
-            playerData.maxMoneyAge = playerData.currentAge;
-        }
-
         if (addMoney)
         {
             addMoneySequence = DOTween.Sequence();
-            addMoneySequence.SetAutoKill(false);
+            addMoneySequence.SetAutoKill(true);
 
             addMoneySequence.Append(DOTween.To((value) =>
             {
@@ -352,6 +343,12 @@ public class MainGamePanel : BasePanel
         }
 
         playerData.SetTotleMoney(marketItems);
+        // Peak wealth is compared after the total is recomputed.
+        if (playerData.maxMoney < playerData.totleMoney)
+        {
+            playerData.maxMoney = playerData.totleMoney;
+            playerData.maxMoneyAge = playerData.currentAge;
+        }
         currentTotleMoney.text = playerData.totleMoney.ToString("F0");
 
         RecordManager.Instance.Check();
@@ -360,12 +357,12 @@ public class MainGamePanel : BasePanel
     public void UpdateOther(int types = 0)
     {
         ani = DOTween.Sequence();
-        ani.SetAutoKill(false);
+        ani.SetAutoKill(true);
         if (types == 1)
         {
           
-            // Reputation counts up from 80% of its value; Convert.ToInt16 overflows above 32767.
-            int minRepu = System.Convert.ToInt16(playerData.reputation * 0.8f);
+            // Reputation counts up from 80% of its value.
+            int minRepu = System.Convert.ToInt32(playerData.reputation * 0.8f);
             int newMinRepu = playerData.reputation;
 
             ani.Append(DOTween.To((value) =>
@@ -408,7 +405,7 @@ public class MainGamePanel : BasePanel
             int maxCount = playerData.maxMarketCount;
 
             mScoreSequence = DOTween.Sequence();
-            mScoreSequence.SetAutoKill(false);
+            mScoreSequence.SetAutoKill(true);
             mScoreSequence.Append(DOTween.To((value) =>
             {
                 double income = System.Math.Floor(value);

@@ -205,6 +205,7 @@ public class NPCKillerController : MonoBehaviour
     /// </summary>
     private void Shot()
     {
+        float handAngle = m_MHandTransform.eulerAngles.z;
         StopAttack();
         
         // Clown and green steward keep their hand angle for their own kill animations; the others
@@ -214,6 +215,7 @@ public class NPCKillerController : MonoBehaviour
             //小丑杀人换装
             case PlayerController.Clown:
             case PlayerController.GreenDrinkSteward:
+                m_MHandTransform.eulerAngles = new Vector3(0, 0, handAngle);
                 break;
             default:
                 m_MHandTransform.eulerAngles = new Vector3(0, 0, m_DefaultMHandAngle);

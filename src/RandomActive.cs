@@ -9,6 +9,6 @@ public class RandomActive : MonoBehaviour
     private GameObject[] m_ActiveGroups;
     void Start()
     {
-        m_ActiveGroups[Random.Range(0, m_ActiveGroups.Length - 1)].SetActive(true);
+        m_ActiveGroups[Random.Range(0, m_ActiveGroups.Length)].SetActive(true);
     }
 }

@@ -524,6 +524,11 @@ public class AssassinationTests
         Transform camera = Camera.main.transform;
         Assert.Equal(NPCKingController.Instance.transform.position.x, camera.position.x);
         Assert.Equal(new Vector2(camera.position.x, 0), (Vector2)camera.position);
+        // Without height sync the camera keeps its own z, z lock or not.
+        camera.GetComponent<LockPosition>().enabled = false;
+        EngineLoop.Run(0.1f);
+        Assert.Equal(-10, camera.position.z);
+        camera.GetComponent<LockPosition>().enabled = true;
         CameraMove.Instance.m_SyncHeight = true;
         NPCKingController.Instance.transform.position += new Vector3(0, 3, 0);
         EngineLoop.Step();
@@ -551,6 +556,17 @@ public class AssassinationTests
         Assert.Same(Resources.Load<Sprite>("Sync"), Get<SpriteRenderer>(sync, "m_SpriteRenderer").sprite);
         Assert.Same(Get<Sprite[]>(frames, "m_Sprites")[2], Get<SpriteRenderer>(frames, "m_SpriteRenderer").sprite);
         Assert.Equal(1, Get<GameObject[]>(groups, "m_ActiveGroups").Count(g => g.activeSelf));
+        // Of two groups, either can be shown.
+        int lastShown = 0;
+        for (int i = 0; i < 20; i++)
+        {
+            RandomActive pick = Made<RandomActive>();
+            GameObject[] pair = Get<GameObject[]>(pick, "m_ActiveGroups").Take(2).ToArray();
+            Set(pick, "m_ActiveGroups", pair);
+            EngineLoop.Step();
+            lastShown += pair[1].activeSelf ? 1 : 0;
+        }
+        Assert.InRange(lastShown, 1, 19);
 
         ColourBackground.Instance.Show(Color.black, 0.1f, 1);
         UnityEngine.UI.Image fade = Get<UnityEngine.UI.Image>(ColourBackground.Instance, "m_Image");

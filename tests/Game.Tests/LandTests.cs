@@ -84,6 +84,15 @@ public class LandTests
         Assert.Equal(25000m, MainGamePanel.playerData.cashMoney);
         Assert.Equal("150", Row(0).hold.text);
 
+        // Cash under one unit's price: nothing to buy, and the slider still answers.
+        MainGamePanel.playerData.cashMoney = 100;
+        Tap(Row(0).BuyLand);
+        Assert.Equal("最多可以买0平方", panel.tips.text);
+        panel.slider.value = 0.5f;
+        Assert.Equal("购买0平方,需要花费0", panel.tips.text);
+        Tap(panel.OnExit);
+        MainGamePanel.playerData.cashMoney = 25000;
+
         Tap(Row(0).SellLand);
         Assert.Equal("卖出", panel.exchangeType.text);
         Assert.Equal("150", panel.buyNumber.text);
@@ -102,6 +111,12 @@ public class LandTests
         Assert.True(panel.gameObject.activeSelf);
         Assert.Equal("山间茶园", panel.cityName.text);
         Assert.Equal("云雾缭绕的茶园，每年都能收获一批茶叶。", panel.cityInfo.text);
+
+        // A destroyed panel is loaded anew on its next use.
+        Object.Destroy(panel.gameObject);
+        EngineLoop.Step();
+        Tap(Row(0).OnIconInfomationClick);
+        Assert.Equal("城郊农田", Harness.Panel<GameTipPanel>().cityName.text);
     }
 
     [Fact]

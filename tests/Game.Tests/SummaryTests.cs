@@ -71,7 +71,7 @@ public class SummaryTests
         RecordTipPanel summary = Harness.Panel<RecordTipPanel>();
         Assert.Equal("20岁时，你怀揣10万块本钱，开始了经商之路。\n20岁时，你还是个手无缚鸡之力的平民。\n20岁时，你还是个默默无闻的小人物。\n"
             + "20岁时，你还没有一官半职。\n33岁时，你的身家超过了800万，成了远近闻名的富商。\n40岁时，你的等级达到了2级，寻常毛贼已近不了你的身。\n"
-            + "你与爱慕你的大臣结为伴侣，过上了幸福的生活；\n你在人生的最后一年，拥有的总资产为:50,000\n你在40岁时，资产达到巅峰，高达：9,000,000\n"
+            + "你与爱慕你的大臣结为伴侣，过上了幸福的生活；\n你在人生的最后一年，拥有的总资产为:50,000\n你在33岁时，资产达到巅峰，高达：9,000,000\n"
             + "说书的评价你:\n精明能干，是个远近闻名的富商。", summary.descTip.text);
         Assert.True(summary.closeBtn.activeSelf);
 
@@ -142,13 +142,13 @@ public class SummaryTests
     }
 
     [Fact]
-    public void EventsReachTheSdkAndPlayTimeIsReportedAt30ThenEvery60More()
+    public void EventsReachTheSdkAndPlayTimeIsReportedEvery30Seconds()
     {
         Harness.StartLife();
         Assert.StartsWith("[SDK] Event show_cheat\n", Harness.Printed(() => Harness.Panel<MainGamePanel>().OpenMiDaoPanel()));
         Assert.Equal("", Harness.Printed(() => EngineLoop.Run(28)));
         Assert.Equal("[SDK] Event time_cisha 30=0.0\n[SDK] Event time_xiaomubiao 30=1.0", Harness.Printed(() => EngineLoop.Run(2)).Trim());
-        Assert.Equal("", Harness.Printed(() => EngineLoop.Run(58)));
+        Assert.Equal("", Harness.Printed(() => EngineLoop.Run(28)));
         Assert.Equal("[SDK] Event time_cisha 60=0.0\n[SDK] Event time_xiaomubiao 60=1.0", Harness.Printed(() => EngineLoop.Run(2)).Trim());
     }
 

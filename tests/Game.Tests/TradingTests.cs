@@ -298,10 +298,15 @@ public class TradingTests
         Assert.Equal(cash + income, data.cashMoney);
         Assert.Contains("TipPanel(Clone)/descTip/descTip: 河畔牧场领地生产获得" + income.ToString("N0"), Harness.Screen());
 
-        // Specials: the farm adds warehouse space.
+        // Specials: the farm adds warehouse space. Two lands each pay from their own last price.
         data.ownLands.Clear();
-        data.ownLands[2001] = new OwnLand(2001, 500, 1, 20);
+        data.ownLands[2001] = new OwnLand(2001, 500, 100, 20);
+        data.ownLands[2002] = new OwnLand(2002, 2000, 10, 20);
+        cash = data.cashMoney;
+        double farm = data.landPrices[2001];
+        price = data.landPrices[2002];
         main.NextYear();
         Assert.Equal(120, data.maxMarketCount);
+        Assert.Equal(cash + decimal.Parse((farm * 100 * 0.1).ToString("F0")) + decimal.Parse((price * 10 * pasture.taxRate).ToString("F0")), data.cashMoney);
     }
 }
