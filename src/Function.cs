@@ -19,10 +19,10 @@ public class Function {
 		{
 			if (File.Exists(d))
 			{
-                // Any entry whose path contains "svn" ends the whole method with return, not just
-                // that entry, so entries listed after it stay undeleted.
+                // Any entry whose path contains "svn" is skipped; the entries after it are still
+                // deleted.
                 if (d.Contains("svn"))
-                    return;//不删除SVN文件
+                    continue;//不删除SVN文件
                 FileInfo fi = new FileInfo(d);
 				// Read-only files would make File.Delete throw, so the attribute is cleared first.
 				if (fi.Attributes.ToString().IndexOf("ReadOnly") != -1)
@@ -34,7 +34,7 @@ public class Function {
 			{
                 
                 if (d.Contains("svn"))
-                    return;//不删除SVN文件
+                    continue;//不删除SVN文件
                 DirectoryInfo d1 = new DirectoryInfo(d);
 				if (d1.GetFileSystemInfos().Length != 0)
 				{
@@ -236,8 +236,8 @@ public class Function {
                 if (val.Contains(srchStr))
                 {
                     //修改<qq_id>为QQ_KEY
-                    XmlNode intentNode = item.SelectSingleNode("intent-filter");
-                    foreach (XmlElement intentItem in intentNode.ChildNodes)
+                    XmlNodeList intentNode = item.SelectNodes("intent-filter[1]/*");
+                    foreach (XmlElement intentItem in intentNode)
                     {
                         String schemeVal = intentItem.GetAttribute("android:scheme");
                         if (schemeVal.Contains("tencent"))
@@ -266,8 +266,8 @@ public class Function {
                 String val = item.GetAttribute("android:name");
                 if (val.Contains(srchStr))
                 {
-                    XmlNode intentNode = item.SelectSingleNode("intent-filter");
-                    foreach (XmlElement intentItem in intentNode.ChildNodes)
+                    XmlNodeList intentNode = item.SelectNodes("intent-filter[1]/*");
+                    foreach (XmlElement intentItem in intentNode)
                     {
                         String schemeVal = intentItem.GetAttribute("android:scheme");
                         if (schemeVal.Contains("qqPay"))
@@ -295,8 +295,8 @@ public class Function {
                 if (val.Contains(srchStr))
                 {
                     //修改<qq_id>为QQ_KEY
-                    XmlNode intentNode = item.SelectSingleNode("intent-filter");
-                    foreach (XmlElement intentItem in intentNode.ChildNodes)
+                    XmlNodeList intentNode = item.SelectNodes("intent-filter[1]/*");
+                    foreach (XmlElement intentItem in intentNode)
                     {
                         String schemeVal = intentItem.GetAttribute("android:scheme");
                         if (schemeVal.Contains("tencent"))
@@ -324,8 +324,8 @@ public class Function {
                 String val = item.GetAttribute("android:name");
                 if (val.Contains(srchStr))
                 {
-                    XmlNode intentNode = item.SelectSingleNode("intent-filter");
-                    foreach (XmlElement intentItem in intentNode.ChildNodes)
+                    XmlNodeList intentNode = item.SelectNodes("intent-filter[1]/*");
+                    foreach (XmlElement intentItem in intentNode)
                     {
                         String schemeVal = intentItem.GetAttribute("android:scheme");
                         if (schemeVal.Contains("wx"))
@@ -354,8 +354,8 @@ public class Function {
 				String val = item.GetAttribute("android:name");
 				if (val.Contains(srchStr))
 				{
-					XmlNode intentNode = item.SelectSingleNode("intent-filter");
-					foreach (XmlElement intentItem in intentNode.ChildNodes)
+					XmlNodeList intentNode = item.SelectNodes("intent-filter[1]/*");
+					foreach (XmlElement intentItem in intentNode)
 					{
 						String schemeVal = intentItem.GetAttribute("android:scheme");
                         // The match is on the scheme but the host is what is set to the app key.
@@ -383,8 +383,8 @@ public class Function {
 				String val = item.GetAttribute("android:name");
 				if (val.Contains(srchStr))
 				{
-					XmlNode intentNode = item.SelectSingleNode("intent-filter");
-					foreach (XmlElement intentItem in intentNode.ChildNodes)
+					XmlNodeList intentNode = item.SelectNodes("intent-filter[1]/*");
+					foreach (XmlElement intentItem in intentNode)
 					{
 						String schemeVal = intentItem.GetAttribute("android:scheme");
 						if (schemeVal.Contains("dcnspsdk"))

@@ -51,9 +51,9 @@ public static class MyExtension
     {
         string temp = string.Empty;
         string fix = "f" + fixNum.ToString();
-        if (coin >= 1E26m)
+        if (coin >= 1E27m)
         {
-            var a = coin / 1E26m;
+            var a = coin / 1E27m;
             temp = a.ToString(fix) + "ae";
         }
         else if (coin >= 1E24m)

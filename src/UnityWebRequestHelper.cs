@@ -55,6 +55,7 @@ public class UnityWebRequestHelper : MonoBehaviour
         // request.error themselves.
         if (action != null)
             action(request);
+        request.Dispose();
     }
 
     public static void Get(string url, Action<UnityWebRequest> action)

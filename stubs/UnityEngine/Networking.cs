@@ -99,7 +99,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private readonly string url;
         private Task<HttpResult> request;
@@ -153,6 +153,12 @@ namespace UnityEngine.Networking
                 }
                 return r.status >= 400 ? "HTTP/1.1 " + r.status + " " + r.reason : null;
             }
+        }
+
+        // Lets go of the response it holds, as the engine frees the request's native buffers.
+        public void Dispose()
+        {
+            request = null;
         }
     }
 

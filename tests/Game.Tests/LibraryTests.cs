@@ -58,9 +58,14 @@ public class LibraryTests
             Assert.Empty(Directory.GetFileSystemEntries(moved));
             string kept = Path.Combine(root, "kept");
             Directory.CreateDirectory(kept);
+            for (int i = 0; i < 8; i++)
+            {
+                File.WriteAllText(Path.Combine(kept, "f" + i), "");
+            }
+            Directory.CreateDirectory(Path.Combine(kept, ".svn"));
             File.WriteAllText(Path.Combine(kept, "x.svn-base"), "");
             Function.DeleteFolder(kept);
-            Assert.True(File.Exists(Path.Combine(kept, "x.svn-base")));
+            Assert.Equal(new[] { ".svn", "x.svn-base" }, Directory.GetFileSystemEntries(kept).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
 
             Assert.Null(Function.LoadFile(root, "lines.txt"));
             Function.CreateFile(root, "lines.txt", "one");
@@ -81,7 +86,8 @@ public class LibraryTests
         File.WriteAllText(path, "<manifest xmlns:android=\"http://schemas.android.com/apk/res/android\">"
             + $"<uses-permission android:name=\"{p}.permission.X\"/><permission android:name=\"{p}.permission.Y\"/><application>"
             + "<meta-data android:name=\"APPID\" android:value=\"old\"/><meta-data android:name=\"OTHER\" android:value=\"keep\"/>"
-            + Activity("com.umeng.qq.tencent.AuthActivity", "android:scheme=\"tencent123\"")
+            + "<activity android:name=\"com.qihoo.gamecenter.sdk.activity.QhDeepLinkActivity\"/>"
+            + Activity("com.umeng.qq.tencent.AuthActivity", "android:scheme=\"tencent123\"", "<!-- QQ -->")
             + Activity("com.lion.ccpay.app.user.QQPayActivity", "android:scheme=\"qqPay1\"")
             + Activity("com.tencent.tauth.AuthActivity", "android:scheme=\"tencent9\"")
             + Activity($"{p}.wxapi.YYBWXEntryActivity\" android:taskAffinity=\"{p}.t", "android:scheme=\"wx00\"", $"<action android:name=\"{p}.act\"/>")
@@ -141,8 +147,8 @@ public class LibraryTests
         Assert.Equal("(315.00, 0.00, 0.00)", new Vector3(0, 1, 1).ForwardToAngle().ToString());
         Assert.Equal("(0.00, 180.00, 0.00)", new Vector3(0, 0, -1).ForwardToAngle().ToString());
 
-        decimal[] amounts = { 999.4m, 999.6m, 1234, 1234567, 1.5e9m, 2e12m, 3e15m, 4e18m, 5e21m, 6e24m, 7e26m, -5000 };
-        Assert.Equal("999,1000,1.23k,1.23m,1.50b,2.00t,3.00aa,4.00ab,5.00ac,6.00ad,7.00ae,-5000",
+        decimal[] amounts = { 999.4m, 999.6m, 1234, 1234567, 1.5e9m, 2e12m, 3e15m, 4e18m, 5e21m, 6e24m, 7e26m, 8e27m, -5000 };
+        Assert.Equal("999,1000,1.23k,1.23m,1.50b,2.00t,3.00aa,4.00ab,5.00ac,6.00ad,700.00ad,8.00ae,-5000",
             string.Join(",", amounts.Select(a => MyExtension.FormatNum(a))));
         Assert.Equal("1.2m", MyExtension.FormatNum(1234567, 1));
     }
@@ -208,7 +214,8 @@ public class LibraryTests
         {
             Assert.Equal("{\"appid\":\"a\"," + context + "},\"who\":\"w\"}", got[url + api]);
         }
-        Assert.StartsWith("{\"appid\":\"a\"," + context + ",\"currencyAmount\":", got[url + "payment"]);
+        Assert.Equal("{\"appid\":\"a\"," + context + ",\"currencyAmount\":\"6\",\"currencytype\":\"CNY\",\"iapamount\":\"1\",\"iapname\":\"gem\","
+            + "\"paymenttype\":\"ali\",\"transactionid\":\"t1\",\"virtualcoinamount\":\"60\"},\"who\":\"w\"}", got[url + "payment"]);
         Assert.Equal("{\"appid\":\"a\"," + context + ",\"itemamount\":\"2\",\"itemname\":\"sword\",\"itemtotalprice\":\"120\"},\"who\":\"w\"}", got[url + "economy"]);
         Assert.Equal("{\"appid\":\"a\"," + context + ",\"questid\":\"q1\",\"queststatus\":\"done\",\"questtype\":\"main\"},\"who\":\"w\"}", got[url + "quest"]);
         Assert.Equal("{\"appid\":\"a\"," + context + "},\"who\":\"w\",\"what\":\"tap\"}", got[url + "event"]);
