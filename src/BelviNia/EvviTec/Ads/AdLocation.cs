@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using BelviNia.Tools;
 using UnityEngine;
 
@@ -176,7 +177,7 @@ namespace BelviNia.EvviTec.Ads
                         // float.Parse throws on text that is not a number, and nothing here
                         // catches it.
                         result = result.Replace("value:", string.Empty);
-                        miniAdsValue = float.Parse(result);
+                        miniAdsValue = float.Parse(result, CultureInfo.InvariantCulture);
 
                         if (adLocCallBackList.ContainsKey(ConfigType.promo))
                         {

@@ -19,17 +19,18 @@ namespace BelviNia.EvviTec.Ads
         {
             // Stored so the deferred retry can call Init again with the same ids.
             mKey = key;
+            // Set before CheckState so that it does not call Init again recursively; put back if
+            // the state check fails.
+            bool hadInit = hasInit;
+            hasInit = true;
             if (!CheckState())
             {
+                hasInit = hadInit;
                 // Only the UnInit state schedules a retry; Close leaves the adapter uninitialised.
                 if (TJSDKBase.Instance.GetAdLocState() == AdLocation.AdLocState.UnInit)
                     TJSDKBase.Instance.StartCoroutine(WaitForCheck());
                 return;
             }
-
-            // Set before building the Java object so CheckState does not call Init again
-            // recursively.
-            hasInit = true;
 
             if (jo == null)
             {

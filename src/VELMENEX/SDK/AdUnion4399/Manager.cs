@@ -79,6 +79,8 @@ namespace VELMENEX.SDK.AdUnion4399
 
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null)
+                return false;
             switch (type)
             {
                 // Banner reports ready without asking the SDK. Reward2 and reward3 report not

@@ -85,6 +85,7 @@ namespace VELMENEX.SDK.DuoKuAdSDK
         //接口 TJAds.Api
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null) return false;
             switch (type)
             {
                 case TJAds.Type.banner:

@@ -85,6 +85,8 @@ namespace VELMENEX.SDK.MimoSdk
 
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null)
+                return false;
             switch (type)
             {
                 case TJAds.Type.banner:

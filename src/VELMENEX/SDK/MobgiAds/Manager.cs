@@ -75,6 +75,8 @@ namespace VELMENEX.SDK.MobgiAds
 
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null)
+                return false;
             switch (type)
             {
                 case TJAds.Type.banner:

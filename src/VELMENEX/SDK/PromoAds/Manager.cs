@@ -3,6 +3,7 @@ using UnityEngine.Networking;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using VELMENEX.DevKit;
 using UnityEngine.UI;
@@ -34,7 +35,9 @@ namespace VELMENEX.SDK.PromoAds {
                 }
                 float startTime = 180;
                 if (redsystem.Manager.config != null && redsystem.Manager.config.promoStartTime != null) {
-                    float.TryParse(redsystem.Manager.config.promoStartTime, out startTime);
+                    if (!float.TryParse(redsystem.Manager.config.promoStartTime, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out startTime)) {
+                        startTime = 180;
+                    }
                 }
                 if (Time.realtimeSinceStartup < startTime) {
                     return false;
@@ -60,12 +63,12 @@ namespace VELMENEX.SDK.PromoAds {
 
         static string iconURL {
             get {
-                return $"http://console.example:8089/api/promo/icon?os={os}&version={version}&deviceId={deviceId}";
+                return $"https://console.example:8089/api/promo/icon?os={os}&version={version}&deviceId={deviceId}";
             }
         }
         static string intersURL {
             get {
-                return $"http://console.example:8089/api/promo/inters?os={os}&version={version}&deviceId={deviceId}";
+                return $"https://console.example:8089/api/promo/inters?os={os}&version={version}&deviceId={deviceId}";
             }
         }
 
@@ -116,7 +119,9 @@ namespace VELMENEX.SDK.PromoAds {
                 }
             } else {
                 LoadPromo(url, ilist, () => {
-                    GetPromo(url, ilist, action);
+                    if (ilist.Count > 0) {
+                        GetPromo(url, ilist, action);
+                    }
                 });
             }
         }

@@ -147,6 +147,8 @@ namespace VELMENEX.SDK.TJ4399AD
         #region api
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null)
+                return false;
             switch (type)
             {
                 case TJAds.Type.banner:

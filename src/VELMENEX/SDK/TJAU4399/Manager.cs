@@ -120,11 +120,13 @@ namespace VELMENEX.SDK.TJAU4399
                             case "onADClicked":
                                 break;
 
-                            case "onADClosed":
+                            case "onADComplete":
                                 if (videoCallback != null)
                                 {
                                     videoCallback.Run(EventType.结束);
                                 }
+                                break;
+                            case "onADClosed":
                                 if (videoCallback != null)
                                 {
                                     videoCallback.Run(EventType.关闭);
@@ -146,6 +148,8 @@ namespace VELMENEX.SDK.TJAU4399
         #region api
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null)
+                return false;
             switch (type)
             {
                 case TJAds.Type.banner:
@@ -225,6 +229,7 @@ namespace VELMENEX.SDK.TJAU4399
 
         void ShowBanner(CallbackInfo cbi)
         {
+            bannerCallback = cbi;
             jo.Call("showBanner");
             if (cbi != null)
             {

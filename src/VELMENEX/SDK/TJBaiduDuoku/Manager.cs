@@ -117,6 +117,10 @@ namespace VELMENEX.SDK.TJBaiduDuoku
                                 }
                                 break;
                             case "onNoAD":
+                                if (videoCallback != null)
+                                {
+                                    videoCallback.Run(EventType.没有广告);
+                                }
                                 break;
                         }
                     }
@@ -128,12 +132,14 @@ namespace VELMENEX.SDK.TJBaiduDuoku
         #region override
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null)
+                return false;
             switch (type)
             {
                 case TJAds.Type.banner:
                     return true;
                 case TJAds.Type.normal:
-                    return true;
+                    return InsertReady();
                 case TJAds.Type.reward1:
                     return VideoReady();
                 case TJAds.Type.reward2:
@@ -202,6 +208,7 @@ namespace VELMENEX.SDK.TJBaiduDuoku
 
         void ShowBanner(CallbackInfo cbi)
         {
+            bannerCallback = cbi;
             jo.Call("showBanner");
             if (cbi != null)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Newtonsoft.Json;
 
@@ -99,7 +100,7 @@ namespace VELMENEX.SDK.TJLocation
                             List<AdRateData> adrates = JsonConvert.DeserializeObject<List<AdRateData>>(config.adRate);
                             foreach(var data in adrates)
                             {
-                                TJCfg.SetAdsRatio(data.adType, float.Parse(data.adRate));
+                                TJCfg.SetAdsRatio(data.adType, float.Parse(data.adRate, CultureInfo.InvariantCulture));
                             }
                         }
 

@@ -122,22 +122,23 @@ namespace VELMENEX.SDK.TJMosAds
 
         public override void ShowAD(TJAds.Param param, TJAds.Type type)
         {
+            CallbackInfo callback = param.cbi.Clone();
             switch (type)
             {
                 case TJAds.Type.banner:
                     ShowBanner();
                     break;
                 case TJAds.Type.normal:
-                    ShowInsert();
+                    ShowInsert(callback);
                     break;
                 case TJAds.Type.reward1:
-                    ShowVideo();
+                    ShowVideo(callback);
                     break;
                 case TJAds.Type.reward2:
-                    ShowSplash();
+                    ShowSplash(callback);
                     break;
                 case TJAds.Type.reward3:
-                    ShowInsert();
+                    ShowInsert(callback);
                     break;
             }
         }
@@ -172,21 +173,21 @@ namespace VELMENEX.SDK.TJMosAds
             jo.Call("showBanner");
         }
 
-        void ShowInsert()
+        void ShowInsert(CallbackInfo cbi)
         {
-            insertCallback = new CallbackInfo();
+            insertCallback = cbi;
             jo.Call("showInsert");
         }
 
-        void ShowSplash()
+        void ShowSplash(CallbackInfo cbi)
         {
-            splashCallback = new CallbackInfo();
+            splashCallback = cbi;
             jo.Call("showSplash");
         }
 
-        void ShowVideo()
+        void ShowVideo(CallbackInfo cbi)
         {
-            ShowSplash();
+            ShowSplash(cbi);
         }
 
         bool SplashReady()

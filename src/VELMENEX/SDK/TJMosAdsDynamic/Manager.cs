@@ -146,6 +146,7 @@ namespace VELMENEX.SDK.TJMosAdsDynamic
 
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null) return false;
             switch (type)
             {
                 case TJAds.Type.banner:
@@ -218,6 +219,7 @@ namespace VELMENEX.SDK.TJMosAdsDynamic
 
         void ShowBanner(CallbackInfo cbi)
         {
+            bannerCallback = cbi;
             jo.Call("showBanner");
             if (cbi != null) cbi.Run(EventType.曝光);
         }

@@ -222,6 +222,7 @@ namespace VELMENEX.SDK.TJNgAd
 
         private void ShowBanner(CallbackInfo cbi)
         {
+            bannerCallback = cbi;
             jo.Call("showBanner");
             if (cbi != null)
             {

@@ -78,6 +78,8 @@ namespace VELMENEX.SDK.TJOppoMobAd
                         case "onADReceive":
                             break;
                         case "onNoAD":
+                            if (insertCallback != null)
+                                insertCallback.Run(VELMENEX.DevKit.EventType.没有广告);
                             break;
                         case "onADExposure":
                             if (insertCallback != null)
@@ -108,6 +110,8 @@ namespace VELMENEX.SDK.TJOppoMobAd
                         case "onADReceive":
                             break;
                         case "onNoAD":
+                            if (videoCallback != null)
+                                videoCallback.Run(VELMENEX.DevKit.EventType.没有广告);
                             break;
                         case "onADComplete":
                             if (videoCallback != null)
@@ -207,6 +211,7 @@ namespace VELMENEX.SDK.TJOppoMobAd
 
         private void ShowBanner(CallbackInfo cbi)
         {
+            bannerCallback = cbi;
             jo.Call("showBanner");
             if (cbi != null)
             {

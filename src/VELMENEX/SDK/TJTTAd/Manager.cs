@@ -130,7 +130,10 @@ namespace VELMENEX.SDK.TJTTAd
                             }
                             break;
                         case "onNoAD":
-                            //未知回调
+                            if (videoCallback != null)
+                            {
+                                videoCallback.Run(EventType.没有广告);
+                            }
                             break;
                     }
                     break;

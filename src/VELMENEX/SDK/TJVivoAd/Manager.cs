@@ -116,6 +116,10 @@ namespace VELMENEX.SDK.TJVivoAd
 
         public override bool ADReady(TJAds.Param param, TJAds.Type type)
         {
+            if (jo == null)
+            {
+                return false;
+            }
             switch (type)
             {
                 case TJAds.Type.banner:

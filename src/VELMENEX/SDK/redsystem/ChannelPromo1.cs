@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using VELMENEX.DevKit;
 using UnityEngine.UI;
@@ -72,7 +73,7 @@ namespace VELMENEX.SDK.redsystem {
                         ShowIcon();
                     };
 
-                    showDic[id] += 1f / float.Parse(data.promoValue);
+                    showDic[id] += 1f / float.Parse(data.promoValue, CultureInfo.InvariantCulture);
                     break;
                 }
             }

@@ -49,6 +49,7 @@ public class Manager : Api
 
 	public override bool ADReady(Param param, Type type)
 	{
+		if (jo == null) return false;
 		switch (type) {
 		case Type.banner:
 			return false;
