@@ -27,7 +27,7 @@ public class AssassinationTests
         GameObject root = GameManager.Instance.AssassinateRoot;
         PlayUIGroup.Instance.OnSettingBtnClick();
         Assert.True(Harness.Panel<SettingPanel>().gameObject.activeSelf);
-        // The achievement rows are TaskPanel's own (T13); the button opens the panel first.
+        // The achievement rows are TaskPanel's own; the button opens the panel first.
         Record.Exception(() => PlayUIGroup.Instance.OnTaskBtnClick());
         Assert.True(Harness.Panel<TaskPanel>().gameObject.activeSelf);
 
