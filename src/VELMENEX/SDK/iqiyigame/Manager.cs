@@ -49,8 +49,7 @@ namespace VELMENEX.SDK.iqiyigame
                 case "loginResult":
                     if (string.IsNullOrEmpty(roleId))
                     {
-                        Guid guid = Guid.NewGuid();
-                        roleId = guid.ToString();
+                        roleId = Guid.NewGuid().ToString();
                         jo.Call("CreateRole");
                     }
                     jo.Call("SetRole", roleId);
