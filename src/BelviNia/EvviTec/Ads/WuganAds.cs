@@ -28,20 +28,20 @@ namespace BelviNia.EvviTec.Ads
                 TJSDKBase.Instance.StartCoroutine(WaitForCheck());
                 
                 reyun = new AnalyzeReyun();
-                string subchannel = string.Empty;
+                string reyunKey = string.Empty;
                 try
                 {
-                    subchannel = jo.Call<string>("getReyunKey");
+                    reyunKey = jo.Call<string>("getReyunKey");
                 }
                 catch
                 {
                     // Used when the Java side cannot supply a key; finally still initialises
                     // analytics either way.
-                    subchannel = "YOUR_REYUN_APP_KEY";
+                    reyunKey = "YOUR_REYUN_APP_KEY";
                 }
                 finally
                 {
-                    reyun.Init(new string[]{subchannel, "4399"});
+                    reyun.Init(new string[]{reyunKey, "4399"});
                 }
                 
                 reyun.Register();
