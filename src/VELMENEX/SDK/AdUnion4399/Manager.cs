@@ -17,8 +17,7 @@ namespace VELMENEX.SDK.AdUnion4399
         /// </summary>
         public override void OnInit()
         {
-            var device = Application.platform;
-            if (device != RuntimePlatform.Android)
+            if (Application.platform != RuntimePlatform.Android)
                 return;
 
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.AdUnion4399.Act"))

@@ -14,8 +14,7 @@ namespace VELMENEX.SDK.DuoKuAdSDK
 
         void Start()
         {
-            RuntimePlatform p = Application.platform;
-            if (p != RuntimePlatform.Android) return;
+            if (Application.platform != RuntimePlatform.Android) return;
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.DuoKuAdSDK.Act"))
             {
                 jo = jc.GetStatic<AndroidJavaObject>("instance");

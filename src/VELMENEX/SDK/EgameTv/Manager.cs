@@ -10,8 +10,7 @@ namespace VELMENEX.SDK.EgameTv
 
         public override void OnInit()
         {
-            RuntimePlatform p = Application.platform;
-            if (p != RuntimePlatform.Android) return;
+            if (Application.platform != RuntimePlatform.Android) return;
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.EgameTv.Act"))
             {
                 jo = jc.GetStatic<AndroidJavaObject>("instance");

@@ -21,8 +21,7 @@ namespace VELMENEX.SDK.GDTUnionSDK
 
         void Init()
         {
-            RuntimePlatform p = Application.platform;
-            if (p != RuntimePlatform.Android) return;
+            if (Application.platform != RuntimePlatform.Android) return;
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.GDTUnionSDK.Act"))
             {
                 jo = jc.GetStatic<AndroidJavaObject>("instance");

@@ -29,8 +29,7 @@ namespace VELMENEX.SDK.HMS
 
         public override void OnInit()
         {
-            RuntimePlatform p = Application.platform;
-            if (p != RuntimePlatform.Android) return;
+            if (Application.platform != RuntimePlatform.Android) return;
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.HMS.Act"))
             {
                 jo = jc.GetStatic<AndroidJavaObject>("instance");

@@ -74,8 +74,7 @@ namespace VELMENEX.SDK.PromoAds {
 
         static string os {
             get {
-                RuntimePlatform rp = Application.platform;
-                switch (rp) {
+                switch (Application.platform) {
                     case RuntimePlatform.Android:
                         return "android";
                     case RuntimePlatform.IPhonePlayer:
@@ -142,8 +141,7 @@ namespace VELMENEX.SDK.PromoAds {
 
         public static void OpenUrl(D_promo promo) {
             showTime = DateTime.Now;
-            RuntimePlatform rp = Application.platform;
-            switch (rp) {
+            switch (Application.platform) {
                 case RuntimePlatform.Android:
                     using (AndroidJavaClass jc = new AndroidJavaClass("tj.tools.unity.AppHelper")) {
                         jc.CallStatic("LoadUrl", promo.clickUrl);

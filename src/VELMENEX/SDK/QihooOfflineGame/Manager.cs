@@ -11,8 +11,7 @@ namespace VELMENEX.SDK.QihooOfflineGame {
         CallbackInfo purchaseCallback;
 
         override public void OnInit() {
-            RuntimePlatform rp = Application.platform;
-            switch (rp) {
+            switch (Application.platform) {
                 case RuntimePlatform.Android:
                     using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.QihooOfflineGame.Act")) {
                         jo = jc.GetStatic<AndroidJavaObject>("instance");

@@ -11,8 +11,7 @@ namespace VELMENEX.SDK.iqiyigame
 
         public override void OnInit()
         {
-            RuntimePlatform p = Application.platform;
-            if (p != RuntimePlatform.Android) return;
+            if (Application.platform != RuntimePlatform.Android) return;
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.iqiyigame.Act"))
             {
                 jo = jc.GetStatic<AndroidJavaObject>("instance");

@@ -19,8 +19,7 @@ namespace VELMENEX.SDK.oppo.mobad {
         CallbackInfo customSplashCallback;
 
         override public void OnInit() {
-            RuntimePlatform rp = Application.platform;
-            switch (rp) {
+            switch (Application.platform) {
                 case RuntimePlatform.Android:
                     using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.oppo.mobad.Act")) {
                         jo = jc.GetStatic<AndroidJavaObject>("instance");

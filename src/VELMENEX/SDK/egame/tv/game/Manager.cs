@@ -8,8 +8,7 @@ namespace VELMENEX.SDK.egame.tv.game
 
         public override void OnInit()
         {
-            RuntimePlatform p = Application.platform;
-            if (p != RuntimePlatform.Android) return;
+            if (Application.platform != RuntimePlatform.Android) return;
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.egame.tv.game.Act"))
             {
                 jo = jc.GetStatic<AndroidJavaObject>("instance");

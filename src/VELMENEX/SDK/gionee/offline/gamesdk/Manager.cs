@@ -11,8 +11,7 @@ namespace VELMENEX.SDK.gionee.offline.gamesdk
 
         public override void OnInit()
         {
-            RuntimePlatform p = Application.platform;
-            if (p != RuntimePlatform.Android) return;
+            if (Application.platform != RuntimePlatform.Android) return;
             using (AndroidJavaClass jc = new AndroidJavaClass("tj.sdk.gionee.offline.gamesdk.Act"))
             {
                 jo = jc.GetStatic<AndroidJavaObject>("instance");
