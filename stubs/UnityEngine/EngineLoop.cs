@@ -8,7 +8,7 @@
 //   Press(key)       the key is down (GetKeyDown, GetKey) in the next frame, and up in the one after.
 //   Click(go)        a tap: OnPointerClick on the IPointerClickHandlers of go (or, if it has none,
 //                    of its nearest parent that has one), as Unity's event system does.
-//   Fill(component)  fills the component's null serialized fields (design.md "Filling").
+//   Fill(component)  fills the component's null serialized fields (see Resources.Fill).
 //   Reset()          destroys every scene object at once; forgets Destroy timers, Invokes,
 //                    coroutines, input, the prefs in memory and PrefsFile (the file stays); Time
 //                    starts again at frame 0 with timeScale 1. Loaded assets stay loaded.

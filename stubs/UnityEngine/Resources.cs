@@ -122,7 +122,7 @@ namespace UnityEngine
             }
         }
 
-        // design.md "Filling": each null serialized field of an object type gets a holder child
+        // Each null serialized field of an object type gets a holder child
         // named after the field, and what it refers to sits under the holder; a Transform field's
         // holder is itself the transform; sprites and clips are blank assets; an array or List<>
         // gets eight (name0..name7); scripts are filled the same way, three levels at most.
