@@ -229,8 +229,8 @@ public class Function {
             doc.XmlResolver = null;
             doc.Load(xmlPath);
             // Only activities directly under manifest/application are searched.
-            XmlNodeList routerUITplList = doc.SelectNodes("manifest/application/activity");
-            foreach (XmlElement item in routerUITplList)
+            XmlNodeList activities = doc.SelectNodes("manifest/application/activity");
+            foreach (XmlElement item in activities)
             {
                 String val = item.GetAttribute("android:name");
                 if (val.Contains(srchStr))
@@ -260,8 +260,8 @@ public class Function {
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(xmlPath);
-            XmlNodeList routerUITplList = doc.SelectNodes("manifest/application/activity");
-            foreach (XmlElement item in routerUITplList)
+            XmlNodeList activities = doc.SelectNodes("manifest/application/activity");
+            foreach (XmlElement item in activities)
             {
                 String val = item.GetAttribute("android:name");
                 if (val.Contains(srchStr))
@@ -288,8 +288,8 @@ public class Function {
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(xmlPath);
-            XmlNodeList routerUITplList = doc.SelectNodes("manifest/application/activity");
-            foreach (XmlElement item in routerUITplList)
+            XmlNodeList activities = doc.SelectNodes("manifest/application/activity");
+            foreach (XmlElement item in activities)
             {
                 String val = item.GetAttribute("android:name");
                 if (val.Contains(srchStr))
@@ -318,8 +318,8 @@ public class Function {
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(xmlPath);
-            XmlNodeList routerUITplList = doc.SelectNodes("manifest/application/activity");
-            foreach (XmlElement item in routerUITplList)
+            XmlNodeList activities = doc.SelectNodes("manifest/application/activity");
+            foreach (XmlElement item in activities)
             {
                 String val = item.GetAttribute("android:name");
                 if (val.Contains(srchStr))
@@ -348,8 +348,8 @@ public class Function {
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
 			doc.Load(xmlPath);
-			XmlNodeList routerUITplList = doc.SelectNodes("manifest/application/activity");
-			foreach (XmlElement item in routerUITplList)
+			XmlNodeList activities = doc.SelectNodes("manifest/application/activity");
+			foreach (XmlElement item in activities)
 			{
 				String val = item.GetAttribute("android:name");
 				if (val.Contains(srchStr))
@@ -377,8 +377,8 @@ public class Function {
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
 			doc.Load(xmlPath);
-			XmlNodeList routerUITplList = doc.SelectNodes("manifest/application/activity");
-			foreach (XmlElement item in routerUITplList)
+			XmlNodeList activities = doc.SelectNodes("manifest/application/activity");
+			foreach (XmlElement item in activities)
 			{
 				String val = item.GetAttribute("android:name");
 				if (val.Contains(srchStr))
