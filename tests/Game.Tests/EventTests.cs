@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: yearly events (T5), endings (T6), rewarded offers (T11), the trading guide (T17) and
-/// the intro story (T18).
+/// Yearly events, endings, rewarded offers, the trading guide and
+/// the intro story.
 /// </summary>
 public class EventTests
 {
