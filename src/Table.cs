@@ -18,14 +18,14 @@ public class Table<T> : ScriptableObject where T : BaseData
         Table<T>.indexes.Clear();
         Table<T>.values.Clear();
 
-        // The asset must exist in Resources under the type's name, or two is null here.
-        T2 two = Resources.Load<T2>(typeof(T2).ToString());
+        // The asset must exist in Resources under the type's name, or asset is null here.
+        T2 asset = Resources.Load<T2>(typeof(T2).ToString());
 
-        for (int i = 0; i < two.values.Count; i++)
+        for (int i = 0; i < asset.values.Count; i++)
         {
-            Table<T>.values.Add(two.values[i]);
+            Table<T>.values.Add(asset.values[i]);
             // Maps UID to list position; Add throws on a repeated UID.
-            Table<T>.indexes.Add(two.values[i].UID, Table<T>.values.Count - 1);
+            Table<T>.indexes.Add(asset.values[i].UID, Table<T>.values.Count - 1);
         }
     }
 
