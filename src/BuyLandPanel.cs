@@ -49,14 +49,14 @@ public class BuyLandPanel : BasePanel
         // A purchase goes through only while the player owns no land at all.
         if (MainGamePanel.playerData.ownLands.Count == 0)
         {
-            if (MainGamePanel.playerData.cashMoney >= (decimal)MainGamePanel.playerData.landPrices[ID] * (decimal)Table<LandTable>.Find(ID).firstBuy)
+            if (MainGamePanel.playerData.cashMoney >= (decimal)MainGamePanel.playerData.landPrices[ID] * Table<LandTable>.Find(ID).firstBuy)
             {
                 // The deducted cost is rounded to whole units, but the price stored in OwnLand
                 // below stays unrounded.
                 decimal cost = decimal.Parse((MainGamePanel.playerData.landPrices[ID] * (Table<LandTable>.Find(ID).firstBuy)).ToString("F0"));
                 MainGamePanel.playerData.cashMoney -= cost;
                 UIManager.ins.GetPanel<MainGamePanel>().UpdateMoney(true);
-                OwnLand tempOwnLand = new OwnLand(ID, (decimal)MainGamePanel.playerData.landPrices[ID] * (decimal)Table<LandTable>.Find(ID).firstBuy, Table<LandTable>.Find(ID).firstBuy, MainGamePanel.playerData.currentAge);
+                OwnLand tempOwnLand = new OwnLand(ID, (decimal)MainGamePanel.playerData.landPrices[ID] * Table<LandTable>.Find(ID).firstBuy, Table<LandTable>.Find(ID).firstBuy, MainGamePanel.playerData.currentAge);
                 MainGamePanel.playerData.ownLands.Add(ID, tempOwnLand);
                 UIManager.ins.GetPanel<MainGamePanel>().InitLandItem();
                 UIManager.ins.GetPanel<MainGamePanel>().UpdateMoney(true);
