@@ -363,15 +363,15 @@ public class MainGamePanel : BasePanel
           
             // Reputation counts up from 80% of its value.
             int minRepu = System.Convert.ToInt32(playerData.reputation * 0.8f);
-            int newMinRepu = playerData.reputation;
+            int newRepu = playerData.reputation;
 
             ani.Append(DOTween.To((value) =>
             {
                 double income = System.Math.Floor(value);
                 ReputationText.text = income.ToString();
-            }, minRepu, newMinRepu, 1f));
+            }, minRepu, newRepu, 1f));
 
-            minRepu = newMinRepu;
+            minRepu = newRepu;
         }
         else
         { ReputationText.text = playerData.reputation.ToString(); }
