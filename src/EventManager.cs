@@ -172,19 +172,19 @@ public class EventManager : MonoBehaviour
     int count = 0;
     BaseEvent GetRandomDailyEvent()
     {
-        List<BaseEvent> reputations = new List<BaseEvent>();
+        List<BaseEvent> dailyEvents = new List<BaseEvent>();
 
         foreach (var value in totleDailyEvents)
         {
             if (value.Value.reputationInterval <= MainGamePanel.playerData.reputation)
             {
-                reputations.Add(value.Value);
+                dailyEvents.Add(value.Value);
             }
         }
 
-        if (reputations.Count > 0)
+        if (dailyEvents.Count > 0)
         {
-            return reputations[UnityEngine.Random.Range(0, reputations.Count)];
+            return dailyEvents[UnityEngine.Random.Range(0, dailyEvents.Count)];
         }
 
         // Only runs when no daily event is eligible: the reputation ad is offered on the 1st, 6th,
@@ -214,11 +214,11 @@ public class EventManager : MonoBehaviour
     /// </summary>
     public void CheckReputationEvent()
     {
-        BaseEvent dailyEvent = GetRandomReputationEvent();
+        BaseEvent reputationEvent = GetRandomReputationEvent();
        
-        if (dailyEvent != null && UnityEngine.Random.Range(0, 100) < dailyEvent.percent)
+        if (reputationEvent != null && UnityEngine.Random.Range(0, 100) < reputationEvent.percent)
         {
-            UIManager.ins.GetPanel<EventPanel>().SetOtherEventInfo(dailyEvent);
+            UIManager.ins.GetPanel<EventPanel>().SetOtherEventInfo(reputationEvent);
             UIManager.ins.GetPanel<EventPanel>().OnEnter();
         }
         else
@@ -229,10 +229,10 @@ public class EventManager : MonoBehaviour
 
     public void CheckLevelEvent()
     {
-        BaseEvent dailyEvent = GetRandomLevelEvent();
-        if (dailyEvent != null && UnityEngine.Random.Range(0, 100) < dailyEvent.percent)
+        BaseEvent levelEvent = GetRandomLevelEvent();
+        if (levelEvent != null && UnityEngine.Random.Range(0, 100) < levelEvent.percent)
         {
-            UIManager.ins.GetPanel<EventPanel>().SetOtherEventInfo(dailyEvent);
+            UIManager.ins.GetPanel<EventPanel>().SetOtherEventInfo(levelEvent);
             UIManager.ins.GetPanel<EventPanel>().OnEnter();
         }
         else
@@ -244,10 +244,10 @@ public class EventManager : MonoBehaviour
     public void CheckOfficialEvent()
     {
 
-        BaseEvent dailyEvent = GetRandomOfficialEvent();
-        if (dailyEvent != null && UnityEngine.Random.Range(0, 100) < dailyEvent.percent)
+        BaseEvent officialEvent = GetRandomOfficialEvent();
+        if (officialEvent != null && UnityEngine.Random.Range(0, 100) < officialEvent.percent)
         {
-            UIManager.ins.GetPanel<EventPanel>().SetOtherEventInfo(dailyEvent);
+            UIManager.ins.GetPanel<EventPanel>().SetOtherEventInfo(officialEvent);
             UIManager.ins.GetPanel<EventPanel>().OnEnter();
         }
         else
