@@ -100,15 +100,15 @@ public class AdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// An empty dic sends the event with only its id; otherwise dic is used as the key for value.
+    /// An empty key sends the event with only its id; otherwise the value is sent under key.
     /// </summary>
-    public static void Event(string id, string dic = "", string value = "")
+    public static void Event(string id, string key = "", string value = "")
     {
         TJGsa.Param param = new TJGsa.Param();
         param.id = id;
-        if (dic != string.Empty)
+        if (key != string.Empty)
         {
-            param.dic[dic] = value;
+            param.dic[key] = value;
         }
 
         TJGsa.Event(param);
